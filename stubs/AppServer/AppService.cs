@@ -23,10 +23,13 @@ namespace AppServer
             return value.ToString();
         }
 
-        /// <summary>Prints one line with the operation and what it received, and returns it.</summary>
+        /// <summary>
+        /// Prints one line with the operation and what it received, and returns it. An array that
+        /// stands for all of params is shown item by item, and a null one as null.
+        /// </summary>
         private static string Log(string operation, params object[] received)
         {
-            var line = operation + " " + string.Join(" ", received.Select(Show));
+            var line = operation + " " + string.Join(" ", (received ?? new object[1]).Select(Show));
             Console.WriteLine(line);
             return line;
         }
