@@ -45,7 +45,7 @@ namespace AppServerBridge
         /// </summary>
         private void InicializaServer()
         {
-            // Replaces the channel. The previous channel object is not closed here.
+            // Replaces the channel. Set_Appserver aborts the previous one.
             Set_Appserver(g_valueA, g_valueB);
             if (ProgramLogin(g_data_in, out  g_data_out, out g_Txterror) == 1)
             {
@@ -63,7 +63,10 @@ namespace AppServerBridge
             g_valueA = valueA;
             g_valueB = valueB;
             var service = new KactusDiscovery.ServiceWrapper<ServiceReference.IAppService>(valueA, valueB);
+            var previous = com;
             com = service.Channel;
+            if (previous != null)
+                ((IClientChannel)previous).Abort();
         }
 
         #region Midas
