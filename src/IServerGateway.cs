@@ -15,7 +15,7 @@ namespace AppServerBridge
         /// This must be called before any other member, because every call goes through the channel
         /// it creates.
         /// </summary>
-        void Set_Appserver(string valueA, string valueB);
+        void Set_Appserver(string host, string port);
         /// <summary>
         /// Realiza el Login del programa en el servidor
         /// </summary>

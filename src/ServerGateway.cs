@@ -29,13 +29,13 @@ namespace AppServerBridge
         /// <summary>
         /// The last login input and the two channel parameters are cached so InicializaServer can
         /// rebuild the session without the client's help. ProgramLogin sets g_data_in and
-        /// Set_Appserver sets g_valueA and g_valueB.
+        /// Set_Appserver sets g_host and g_port.
         /// </summary>
         private object g_data_in;
         private object g_data_out;
         private string g_Txterror;
-        private string g_valueA;
-        private string g_valueB;
+        private string g_host;
+        private string g_port;
 
         /// <summary>
         /// Recreates the channel and logs in again with the cached login data, because the service
@@ -46,7 +46,7 @@ namespace AppServerBridge
         private void InicializaServer()
         {
             // Replaces the channel. Set_Appserver aborts the previous one.
-            Set_Appserver(g_valueA, g_valueB);
+            Set_Appserver(g_host, g_port);
             if (ProgramLogin(g_data_in, out  g_data_out, out g_Txterror) == 1)
             {
                 throw new COMException(g_Txterror);
@@ -56,13 +56,13 @@ namespace AppServerBridge
         /// <summary>
         /// Crea el canal de comunicación con el servicio
         /// </summary>
-        /// <param name="valueA">Parámetro A</param>
-        /// <param name="valueB">Parámetro B</param>
-        public void Set_Appserver(string valueA, string valueB)
+        /// <param name="host">Nombre o dirección del servidor</param>
+        /// <param name="port">Puerto del servidor</param>
+        public void Set_Appserver(string host, string port)
         {
-            g_valueA = valueA;
-            g_valueB = valueB;
-            var service = new KactusDiscovery.ServiceWrapper<ServiceReference.IAppService>(valueA, valueB);
+            g_host = host;
+            g_port = port;
+            var service = new KactusDiscovery.ServiceWrapper<ServiceReference.IAppService>(host, port);
             var previous = com;
             com = service.Channel;
             if (previous != null)

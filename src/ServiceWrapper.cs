@@ -3,17 +3,16 @@ using System.ServiceModel;
 namespace KactusDiscovery
 {
     /// <summary>
-    /// Creates channels to the service of contract T at net.tcp://{valueA}:{valueB}/{T}, where
-    /// valueA is the server's host and valueB its port.
+    /// Creates channels to the service of contract T at net.tcp://{host}:{port}/{T}.
     /// </summary>
     public class ServiceWrapper<T>
     {
         private readonly ChannelFactory<T> factory;
 
-        public ServiceWrapper(string valueA, string valueB)
+        public ServiceWrapper(string host, string port)
         {
             factory = new ChannelFactory<T>(new NetTcpBinding(SecurityMode.None),
-                new EndpointAddress("net.tcp://" + valueA + ":" + valueB + "/" + typeof(T).Name));
+                new EndpointAddress("net.tcp://" + host + ":" + port + "/" + typeof(T).Name));
         }
 
         public T Channel
