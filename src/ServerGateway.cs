@@ -21,7 +21,7 @@ namespace AppServerBridge
         /// Text returned to the COM client for timeouts and for communication failures that are not
         /// retried. It is appended directly after the exception type name.
         /// </summary>
-        private string Message = "El tiempo de inactividad ha sido superado, por favor ingrese nuevamente";
+        private string InactivityMessage = "El tiempo de inactividad ha sido superado, por favor ingrese nuevamente";
 
         public ServerGateway()
         {}
@@ -33,7 +33,7 @@ namespace AppServerBridge
         /// </summary>
         private object g_data_in;
         private object g_data_out;
-        private string g_Txterror;
+        private string g_txtError;
         private string g_host;
         private string g_port;
 
@@ -47,9 +47,9 @@ namespace AppServerBridge
         {
             // Replaces the channel. Set_Appserver aborts the previous one.
             Set_Appserver(g_host, g_port);
-            if (ProgramLogin(g_data_in, out  g_data_out, out g_Txterror) == 1)
+            if (ProgramLogin(g_data_in, out  g_data_out, out g_txtError) == 1)
             {
-                throw new COMException(g_Txterror);
+                throw new COMException(g_txtError);
             }
         }
 
@@ -193,7 +193,7 @@ namespace AppServerBridge
             {
                 // Timeouts are not retried here. They are reported with the type name followed by
                 // the inactivity message.
-                throw new COMException(e.GetType().FullName + Message);
+                throw new COMException(e.GetType().FullName + InactivityMessage);
             }
             catch (Exception ex)
             {
@@ -218,7 +218,7 @@ namespace AppServerBridge
             }
             catch (TimeoutException e)
             {
-                throw new COMException(e.GetType().FullName + Message);
+                throw new COMException(e.GetType().FullName + InactivityMessage);
             }
             catch (Exception ex)
             {
@@ -243,7 +243,7 @@ namespace AppServerBridge
             }
             catch (TimeoutException e)
             {
-                throw new COMException(e.GetType().FullName + Message);
+                throw new COMException(e.GetType().FullName + InactivityMessage);
             }
             catch (Exception ex)
             {
@@ -268,7 +268,7 @@ namespace AppServerBridge
             }
             catch (TimeoutException e)
             {
-                throw new COMException(e.GetType().FullName + Message);
+                throw new COMException(e.GetType().FullName + InactivityMessage);
             }
             catch (Exception ex)
             {
@@ -286,17 +286,17 @@ namespace AppServerBridge
             {
                 com.AS_Execute(ProviderName, CommandText, ref Params, ref OwnerData);
             }
-            catch (FaultException gf)
+            catch (FaultException fe)
             {
-                throw new COMException(gf.Message);
+                throw new COMException(fe.Message);
             }
-            catch (CommunicationException gc)
+            catch (CommunicationException ce)
             {
-                throw new COMException(gc.Message);
+                throw new COMException(ce.Message);
             }
             catch (TimeoutException e)
             {
-                throw new COMException(e.GetType().FullName + Message);
+                throw new COMException(e.GetType().FullName + InactivityMessage);
             }
             catch (Exception ex)
             {
@@ -365,24 +365,24 @@ namespace AppServerBridge
 
             try
             {
-                object[] xqout;
-                var retorno = com.Generic(vLstParams, out xqout);
-                pDataOUT = xqout;
+                object[] dataOUT;
+                var retorno = com.Generic(vLstParams, out dataOUT);
+                pDataOUT = dataOUT;
                 return retorno;
             }
             catch (FaultException f)
             {
                 throw new COMException(f.Message);
             }
-            catch (CommunicationException os)
+            catch (CommunicationException ce)
             {
                 // Generic never reconnects. Both communication failures and timeouts produce the
                 // inactivity message.
-                throw new COMException(os.GetType().FullName + Message);
+                throw new COMException(ce.GetType().FullName + InactivityMessage);
             }
             catch (TimeoutException t)
             {
-                throw new COMException(t.GetType().FullName + Message);
+                throw new COMException(t.GetType().FullName + InactivityMessage);
             }
             catch (Exception ex)
             {
@@ -406,13 +406,13 @@ namespace AppServerBridge
             {
                 throw new COMException(f.Message);
             }
-            catch (CommunicationException os)
+            catch (CommunicationException ce)
             {
-                throw new COMException(os.GetType().FullName + "  " + Message);
+                throw new COMException(ce.GetType().FullName + "  " + InactivityMessage);
             }
             catch (TimeoutException t)
             {
-                throw new COMException(t.GetType().FullName + "  " + Message);
+                throw new COMException(t.GetType().FullName + "  " + InactivityMessage);
             }
             catch (Exception ex)
             {
@@ -430,13 +430,13 @@ namespace AppServerBridge
             {
                 throw new COMException(f.Message);
             }
-            catch (CommunicationException os)
+            catch (CommunicationException ce)
             {
-                throw new COMException(os.GetType().FullName + "  " + Message);
+                throw new COMException(ce.GetType().FullName + "  " + InactivityMessage);
             }
             catch (TimeoutException t)
             {
-                throw new COMException(t.GetType().FullName + "  " + Message);
+                throw new COMException(t.GetType().FullName + "  " + InactivityMessage);
             }
             catch (Exception ex)
             {
@@ -457,13 +457,13 @@ namespace AppServerBridge
             {
                 throw new COMException(f.Message);
             }
-            catch (CommunicationException os)
+            catch (CommunicationException ce)
             {
-                throw new COMException(os.GetType().FullName + "  " + Message);
+                throw new COMException(ce.GetType().FullName + "  " + InactivityMessage);
             }
             catch (TimeoutException t)
             {
-                throw new COMException(t.GetType().FullName + "  " + Message);
+                throw new COMException(t.GetType().FullName + "  " + InactivityMessage);
             }
             catch (Exception ex)
             {
@@ -483,13 +483,13 @@ namespace AppServerBridge
             {
                 throw new COMException(f.Message);
             }
-            catch (CommunicationException os)
+            catch (CommunicationException ce)
             {
-                throw new COMException(os.GetType().FullName + "  " + Message);
+                throw new COMException(ce.GetType().FullName + "  " + InactivityMessage);
             }
             catch (TimeoutException t)
             {
-                throw new COMException(t.GetType().FullName + "  " + Message);
+                throw new COMException(t.GetType().FullName + "  " + InactivityMessage);
             }
             catch (Exception ex)
             {
@@ -508,13 +508,13 @@ namespace AppServerBridge
             {
                 throw new COMException(f.Message);
             }
-            catch (CommunicationException os)
+            catch (CommunicationException ce)
             {
-                throw new COMException(os.GetType().FullName + "  " + Message);
+                throw new COMException(ce.GetType().FullName + "  " + InactivityMessage);
             }
             catch (TimeoutException t)
             {
-                throw new COMException(t.GetType().FullName + "  " + Message);
+                throw new COMException(t.GetType().FullName + "  " + InactivityMessage);
             }
             catch (Exception ex)
             {
