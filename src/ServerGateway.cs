@@ -125,7 +125,7 @@ namespace AppServerBridge
                 Params = "";
 
             object[] pm_Params;
-            if (!(Params is DBNull) && Params is object[] )
+            if (Params is object[])
                 pm_Params = (object[])Params;
             else
             {
@@ -315,9 +315,8 @@ namespace AppServerBridge
                 // The input is cached before the cast and the call. A login that later fails still
                 // replaces the data used by any future reconnect.
                 g_data_in = p_data_in;
-                object[] dataIN = (object[])p_data_in;
                 object[] dataOUT;
-                var retorno = com.ProgramLogin(dataIN, out dataOUT, out p_txtError);
+                var retorno = com.ProgramLogin((object[])p_data_in, out dataOUT, out p_txtError);
                 p_data_out = dataOUT;
                 return retorno;
             }
@@ -448,9 +447,8 @@ namespace AppServerBridge
         {
             try
             {
-                object[] vLstParams = (object[])pArrPrograma;
                 object[] pdata;
-                com.BuscarPathProgramaArreglo(vLstParams, pStParams, pStTipUsua, pStCodUsua, out pdata);
+                com.BuscarPathProgramaArreglo((object[])pArrPrograma, pStParams, pStTipUsua, pStCodUsua, out pdata);
                 pDataOUT = pdata;
             }
             catch (FaultException f)
@@ -475,9 +473,7 @@ namespace AppServerBridge
         {
             try
             {
-                object[] dataIN = (object[])pDataIN;
-                var retorno = com.GenerarRMT(dataIN);
-                return retorno;
+                return com.GenerarRMT((object[])pDataIN);
             }
             catch (FaultException f)
             {
@@ -501,8 +497,7 @@ namespace AppServerBridge
         {
             try
             {
-                object[] dataIN = (object[])pDataIN;
-                com.AsignaEmpresa(dataIN);                
+                com.AsignaEmpresa((object[])pDataIN);                
             }
             catch (FaultException f)
             {
@@ -531,9 +526,8 @@ namespace AppServerBridge
             {
                 // The cast sits inside the try block, so a non-array input is reported through the
                 // general catch.
-                object[] dataIN = (object[])pDataIN;
                 object[] pdata;
-                var retorno = com.EjecutarSQL(dataIN, out pdata, out pStError);
+                var retorno = com.EjecutarSQL((object[])pDataIN, out pdata, out pStError);
                 pDataOUT = pdata;
                 return retorno;
             }
@@ -546,18 +540,16 @@ namespace AppServerBridge
                 // Reconnect and retry once with the same input. A failure in the retry is not
                 // caught by this method.
                 InicializaServer();                
-                object[] dataIN = (object[])pDataIN;
                 object[] pdata;                
-                var retorno = com.EjecutarSQL(dataIN, out pdata, out pStError);
+                var retorno = com.EjecutarSQL((object[])pDataIN, out pdata, out pStError);
                 pDataOUT = pdata;
                 return retorno;
             }
             catch (TimeoutException)
             {
                 InicializaServer();
-                object[] dataIN = (object[])pDataIN;
                 object[] pdata;
-                var retorno = com.EjecutarSQL(dataIN, out pdata, out pStError);
+                var retorno = com.EjecutarSQL((object[])pDataIN, out pdata, out pStError);
                 pDataOUT = pdata;
                 return retorno;
             }
